@@ -98,14 +98,16 @@ namespace UtilCol
                     // Checked before opening the writer, so a file can grow past the limit by one
                     // line before being reset.
                     LimitLogSize(1);
-                    sw = new StreamWriter(LogFileName, true);
-                    sw.Write(DateTime.Now.ToString() + " ");
-                    // Removes only CRLF pairs so each message stays on one line; a lone "\n" or
-                    // "\r" still breaks it. A null message throws and is swallowed.
-                    sw.Write(LogMessage.Replace("\r\n", ""));
-                    sw.Write(Environment.NewLine);
-                    sw.Flush();
-                    sw.Close();
+                    using (sw = new StreamWriter(LogFileName, true))
+                    {
+                        sw.Write(DateTime.Now.ToString() + " ");
+                        // Removes only CRLF pairs so each message stays on one line; a lone "\n" or
+                        // "\r" still breaks it. A null message throws and is swallowed.
+                        sw.Write(LogMessage.Replace("\r\n", ""));
+                        sw.Write(Environment.NewLine);
+                        sw.Flush();
+                        sw.Close();
+                    }
                 }
             }
             catch (Exception) { }
@@ -126,12 +128,14 @@ namespace UtilCol
                 {
                     StreamWriter sw = null;
                     LimitLogSize(2);
-                    sw = new StreamWriter(LogFileName2, true);
-                    sw.Write(DateTime.Now.ToString() + " ");
-                    sw.Write(LogMessage.Replace("\r\n", ""));
-                    sw.Write(Environment.NewLine);
-                    sw.Flush();
-                    sw.Close();
+                    using (sw = new StreamWriter(LogFileName2, true))
+                    {
+                        sw.Write(DateTime.Now.ToString() + " ");
+                        sw.Write(LogMessage.Replace("\r\n", ""));
+                        sw.Write(Environment.NewLine);
+                        sw.Flush();
+                        sw.Close();
+                    }
                 }
             }
             catch (Exception) { }

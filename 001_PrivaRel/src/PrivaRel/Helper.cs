@@ -55,12 +55,14 @@ namespace PrivaRel
                   return;
                StreamWriter streamWriter = (StreamWriter) null;
                Helper.LimitLogSize();
-               streamWriter = new StreamWriter(Helper.LogFileName, true);
-               streamWriter.Write(DateTime.Now.ToString() + " ");
-               streamWriter.Write(LogMessage.Replace("\r\n",""));
-               streamWriter.Write(Environment.NewLine);
-               streamWriter.Flush();
-               streamWriter.Close();
+               using (streamWriter = new StreamWriter(Helper.LogFileName, true))
+               {
+                  streamWriter.Write(DateTime.Now.ToString() + " ");
+                  streamWriter.Write(LogMessage.Replace("\r\n",""));
+                  streamWriter.Write(Environment.NewLine);
+                  streamWriter.Flush();
+                  streamWriter.Close();
+               }
             }
             catch (Exception)
             {
