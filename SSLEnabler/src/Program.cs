@@ -106,10 +106,7 @@ namespace SSLEnabler
 
             string content = "localhost:" + servicePort + "\tOID.2.16.840.1.101.3.4.2.1\tA3:A6:74:86:F7:E4:D4:54:88:20:F3:9C:56:43:AF:81:AE:20:1C:6E:4D:A8:A0:82:4D:27:87:B7:38:D7:6D:E6\tU\tAAAAAAAAAAAAAAAQAAAAFjOAhBGc0L+eTRQCq3XHYccwFDESMBAGA1UEAwwJbG9jYWxob3N0";
 
-            IList<string> firefoxProfilesFolders = new List<string>();
-
-
-            firefoxProfilesFolders = GetAllFirefoxProfilesPath(firefoxConfigPath);
+            IList<string> firefoxProfilesFolders = GetAllFirefoxProfilesPath(firefoxConfigPath);
 
             if (firefoxProfilesFolders == null || firefoxProfilesFolders.Count == 0)
             {
@@ -277,11 +274,10 @@ namespace SSLEnabler
             UtilCol.Helper.LogTrace(result);
 
             String P12File = Path.Combine(executingDLLDirectoryPath, Https_CertName);
-            String P12Password = Https_CertPassword;
 
             UtilCol.Helper.LogTrace(P12File);
 
-            result = Execute(String.Format("certutil -f -p {0} -importpfx \"{1}\"", P12Password, P12File), 0);
+            result = Execute(String.Format("certutil -f -p {0} -importpfx \"{1}\"", Https_CertPassword, P12File), 0);
             Console.WriteLine(result);
             UtilCol.Helper.LogTrace(result);
 

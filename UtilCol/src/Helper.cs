@@ -94,11 +94,10 @@ namespace UtilCol
             {
                 if (allowLogging)
                 {
-                    StreamWriter sw = null;
                     // Checked before opening the writer, so a file can grow past the limit by one
                     // line before being reset.
                     LimitLogSize(1);
-                    using (sw = new StreamWriter(LogFileName, true))
+                    using (StreamWriter sw = new StreamWriter(LogFileName, true))
                     {
                         sw.Write(DateTime.Now.ToString() + " ");
                         // Removes only CRLF pairs so each message stays on one line; a lone "\n" or
@@ -126,9 +125,8 @@ namespace UtilCol
 
                 if (allowLogging)
                 {
-                    StreamWriter sw = null;
                     LimitLogSize(2);
-                    using (sw = new StreamWriter(LogFileName2, true))
+                    using (StreamWriter sw = new StreamWriter(LogFileName2, true))
                     {
                         sw.Write(DateTime.Now.ToString() + " ");
                         sw.Write(LogMessage.Replace("\r\n", ""));

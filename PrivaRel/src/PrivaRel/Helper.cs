@@ -20,8 +20,8 @@ namespace PrivaRel
          }
 
 
-         private static string DirPath = (string) null;
-         public static string LogFileName = (string) null;
+         private static string DirPath = null;
+         public static string LogFileName = null;
 
          static Helper()
          {
@@ -53,9 +53,8 @@ namespace PrivaRel
             {
                if (!Helper.allowLogging)
                   return;
-               StreamWriter streamWriter = (StreamWriter) null;
                Helper.LimitLogSize();
-               using (streamWriter = new StreamWriter(Helper.LogFileName, true))
+               using (StreamWriter streamWriter = new StreamWriter(Helper.LogFileName, true))
                {
                   streamWriter.Write(DateTime.Now.ToString() + " ");
                   streamWriter.Write(LogMessage.Replace("\r\n",""));
