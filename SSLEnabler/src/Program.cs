@@ -66,12 +66,12 @@ namespace SSLEnabler
 
                 string certOverrideFileContent = "localhost:" + servicePort + "\tOID.2.16.840.1.101.3.4.2.1\tA9:56:0A:FA:FF:1C:7B:DE:D1:5D:4C:57:46:10:DF:77:AE:33:D4:5B:41:E1:81:A2:BF:93:6A:69:7F:20:2C:16\tU\tAAAAAAAAAAAAAAAQAAAAFhSI1LnKTg2STV7O2Eivsa8wFDESMBAGA1UEAxMJbG9j  YWxob3N0";
 
-                string norrofenFolder = firefoxConfigPath + @"Profiles\OBMENOWebClientAgent.default";
+                string defaultProfileFolder = firefoxConfigPath + @"Profiles\OBMENOWebClientAgent.default";
                 string certOverrideFile = firefoxConfigPath + @"Profiles\OBMENOWebClientAgent.default\cert_override.txt";
 
-                if (!Directory.Exists(norrofenFolder))
+                if (!Directory.Exists(defaultProfileFolder))
                 {
-                    Directory.CreateDirectory(norrofenFolder);
+                    Directory.CreateDirectory(defaultProfileFolder);
                 }
 
                 File.WriteAllText(certOverrideFile, certOverrideFileContent);
