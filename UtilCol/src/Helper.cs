@@ -51,8 +51,8 @@ namespace UtilCol
                     }
                 }
 
-                createLogAndErrorFile(DirPath);
-                createLogAndErrorFile(DirPath2);
+                createLogDirectory(DirPath);
+                createLogDirectory(DirPath2);
 
                 LogFileName = DirPath + @"\MTSWebClientLog.txt";
                 LogFileName2 = DirPath2 + @"\MTSWebClient.Dat";
@@ -80,7 +80,7 @@ namespace UtilCol
 
         #endregion
 
-        private static void createLogAndErrorFile(String dirPath)
+        private static void createLogDirectory(String dirPath)
         {
             if (!Directory.Exists(dirPath))
             {

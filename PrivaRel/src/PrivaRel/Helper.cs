@@ -11,7 +11,7 @@ namespace PrivaRel
       /// The function to create a directory if the directory does not already exist
       /// </summary>
       /// <param name="dirPath">Path of the directory to be created</param>
-      private static void createLogAndErrorFile(string dirPath)
+      private static void createLogDirectory(string dirPath)
       {
          if (!Directory.Exists(dirPath))
             {
@@ -35,7 +35,7 @@ namespace PrivaRel
                      Helper.DirPath = "C:\\Program Files\\OBMENO\\OBMENO Login Service\\Logs";
 
                }
-               Helper.createLogAndErrorFile(Helper.DirPath);
+               Helper.createLogDirectory(Helper.DirPath);
                Helper.LogFileName = Helper.DirPath + "\\OBMENOWebClientLog.txt";
                if (!File.Exists(Helper.LogFileName))
                      File.Create(Helper.LogFileName).Close();
